@@ -838,21 +838,23 @@ namespace spacedeskVideoWallSettings
         /// </summary>
         private bool IsDraggedOutToRootView(Point ActualPosition)
         {
-            // The count covers three levels only: the root items, the first root's children, and
+            // The count covers three levels only: the root items, each root's children, and
             // their children. Deeper items do not add height.
             int nItemCount = TreeViewMain.Items.Count; // for the MainTree
-            // This expects at least one root item that is a TreeViewItem. Otherwise GetItemAt or
-            // the cast throws, and the caller's catch handles it.
-            TreeViewItem mainItem = (TreeViewItem)TreeViewMain.Items.GetItemAt(0);
-            nItemCount += mainItem.Items.Count; // for the subtree of the MainTree
-            for (int i = 0; i < mainItem.Items.Count; i++)
+            // This expects every root item to be a TreeViewItem. Otherwise the cast throws, and
+            // the caller's catch handles it.
+            foreach (TreeViewItem mainItem in TreeViewMain.Items)
             {
-                TreeViewItem subItem = (TreeViewItem)mainItem.Items.GetItemAt(i);
-                nItemCount += subItem.Items.Count; // for the subtree
+                nItemCount += mainItem.Items.Count; // for the subtree of each root
+                for (int i = 0; i < mainItem.Items.Count; i++)
+                {
+                    TreeViewItem subItem = (TreeViewItem)mainItem.Items.GetItemAt(i);
+                    nItemCount += subItem.Items.Count; // for the subtree
+                }
             }
 
-            // For example, one root, three walls and four clients give 8 rows × 25 = 200. A drag
-            // at Y = 201 counts as outside.
+            // For example, two roots, three walls and four clients give 9 rows × 25 = 225. A drag
+            // at Y = 226 counts as outside.
             int MaximumHeight = nItemCount * 25;
             return ActualPosition.Y > MaximumHeight;
         }
