@@ -342,23 +342,25 @@ namespace spacedeskVideoWallSettings
 
         }
         /// <summary>
-        /// When nothing is selected, only the children of the first root item are searched. A match
-        /// is also selected. Returns null if nothing matches.
+        /// When nothing is selected, the children of every root item are searched. A match is also
+        /// selected. Returns null if nothing matches.
         /// </summary>
         private TreeViewItem PrivateTreeViewItemSelectedGet(String strSelectedItem)
         {
             TreeViewItem TVI = m_MainWindow.TreeViewMain.SelectedItem as TreeViewItem;
             if (null == TVI)
             {
-                TreeViewItem computerTVI = m_MainWindow.TreeViewMain.Items.GetItemAt(0) as TreeViewItem;
-                for (int i = 0; i < (computerTVI.Items.Count); i++)
+                foreach (TreeViewItem computerTVI in m_MainWindow.TreeViewMain.Items)
                 {
-                    TreeViewItem subTreeItem = (computerTVI.Items.GetItemAt(i) as TreeViewItem);
-
-                    if (0 == String.Compare(subTreeItem.Uid, strSelectedItem))
+                    for (int i = 0; i < (computerTVI.Items.Count); i++)
                     {
-                        TVI = subTreeItem;
-                        TVI.IsSelected = true;
+                        TreeViewItem subTreeItem = (computerTVI.Items.GetItemAt(i) as TreeViewItem);
+
+                        if (0 == String.Compare(subTreeItem.Uid, strSelectedItem))
+                        {
+                            TVI = subTreeItem;
+                            TVI.IsSelected = true;
+                        }
                     }
                 }
             }
