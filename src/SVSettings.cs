@@ -149,7 +149,7 @@ namespace spacedeskVideoWallSettings
             {
                 m_TreeView.ContextMenuItemAdd(ContextMenuRight, strTreeItem, "Delete", strTreeItem, new RoutedEventHandler(m_MainWindow.RightClick_ClientDelete));
             }
-            if (0 == String.Compare(Environment.MachineName, strTreeItem) &&
+            if (0 == String.Compare("Connected to " + Environment.MachineName, strTreeItem) &&
                 m_TreeView.IsNotEmpty())
             {
                 m_TreeView.ContextMenuItemAdd(ContextMenuRight, strTreeItem, "Clear All Clients and Walls", strTreeItem, new RoutedEventHandler(m_MainWindow.RightClick_ClientDeleteAll));
@@ -181,7 +181,7 @@ namespace spacedeskVideoWallSettings
         /// </summary>
         public bool IsSubItemValid(String strSubKeyName)
         {
-            if (IsClientIDString(strSubKeyName) || 0 == String.Compare(Environment.MachineName, strSubKeyName))
+            if (IsClientIDString(strSubKeyName) || 0 == String.Compare("Connected to " + Environment.MachineName, strSubKeyName))
             {
                 return true;
             }
