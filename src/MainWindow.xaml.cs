@@ -201,8 +201,10 @@ namespace spacedeskVideoWallSettings
                     }
 
                     // DoDragDrop blocks until the drop or cancel is done, so draggedItem stays
-                    // valid for the Drag and Drop handlers.
+                    // valid for the Drag and Drop handlers. It is cleared afterwards, so a later
+                    // drag from outside the tree unassigns nothing.
                     DragDrop.DoDragDrop(TreeViewMain, TreeViewMain.SelectedValue, DragDropEffects.Move);
+                    draggedItem = null;
                     e.Handled = true;
                 }
             }

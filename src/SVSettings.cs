@@ -327,8 +327,8 @@ namespace spacedeskVideoWallSettings
                     double OriginXConverted = WallRect.ClientRectOriginCalculate(m_VideoWallRegistry.SubValueGet(subTreeItem.Uid, SVConstants.SP_CONST_REGISTRY_VALUE_ORIGIN_X), m_MainWindow.TbWallWidth.Text, m_MainWindow.VideowallRectDefault.Width);
                     double OriginYConverted = WallRect.ClientRectOriginCalculate(m_VideoWallRegistry.SubValueGet(subTreeItem.Uid, SVConstants.SP_CONST_REGISTRY_VALUE_ORIGIN_Y), m_MainWindow.TbWallHeight.Text, m_MainWindow.VideowallRectDefault.Height);
 
-                    Canvas.SetLeft(tempRect, (OriginXConverted + Canvas.GetTop(m_MainWindow.VideowallRectDefault)));
-                    Canvas.SetTop(tempRect, (OriginYConverted + Canvas.GetLeft(m_MainWindow.VideowallRectDefault)));
+                    Canvas.SetLeft(tempRect, (OriginXConverted + Canvas.GetLeft(m_MainWindow.VideowallRectDefault)));
+                    Canvas.SetTop(tempRect, (OriginYConverted + Canvas.GetTop(m_MainWindow.VideowallRectDefault)));
 
                     m_MainWindow.CanvasWallDisplay.Children.Add(tempRect);
                     // The rotation is applied after the rectangle is on the canvas and positioned.

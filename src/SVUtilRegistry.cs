@@ -54,7 +54,7 @@ namespace spacedeskVideoWallSettings
                 // null instead.
                 if (bWritable)
                 {
-                    RegKey = Registry.LocalMachine.CreateSubKey(strRegPath, bWritable);
+                    RegKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, BaseKeyView).CreateSubKey(strRegPath, bWritable);
                 }
             }
 
@@ -173,6 +173,7 @@ namespace spacedeskVideoWallSettings
 
                 if (null != RegisterSubKey)
                 {
+                    RegisterSubKey.Close();
                     RegKey.DeleteSubKeyTree(SubKeyName); 
                 }
             }

@@ -74,10 +74,8 @@ namespace spacedeskVideoWallSettings
             for (int i = 0; i < Nodes.Count; i++)
             {
                 XmlNode Node = Nodes.Item(i);
-                // Only the first ClientID.Length characters are compared, so a stored ID that
-                // begins with ClientID also matches. The first such node in document order is
-                // returned. A null ClientID throws here.
-                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, 0, ClientID, 0, ClientID.Length);
+                // The whole ID is compared. The first matching node in document order is returned.
+                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, ClientID);
                 if (0 == ClientIDCmp)
                 {
                     XmlNode NodeChaild = Node.ChildNodes.Item(0);
@@ -114,7 +112,7 @@ namespace spacedeskVideoWallSettings
             for (int i = 0; i < Nodes.Count; i++)
             {
                 XmlNode Node = Nodes.Item(i);
-                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, 0, ClientID, 0, ClientID.Length);
+                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, ClientID);
                 if (0 == ClientIDCmp)
                 {
                     m_NodeToReplace = Node;
@@ -141,7 +139,7 @@ namespace spacedeskVideoWallSettings
             for (int i = 0; i < Nodes.Count; i++)
             {
                 XmlNode Node = Nodes.Item(i);
-                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, 0, ClientID, 0, ClientID.Length);
+                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, ClientID);
                 if (0 == ClientIDCmp)
                 {
                     XmlNode NodeChaild = Node.ChildNodes.Item(0);
@@ -169,7 +167,7 @@ namespace spacedeskVideoWallSettings
             for (int i = 0; i < Nodes.Count; i++)
             {
                 XmlNode Node = Nodes.Item(i);
-                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, 0, ClientID, 0, ClientID.Length);
+                int ClientIDCmp = String.Compare(Node.FirstChild.InnerText, ClientID);
                 if (0 == ClientIDCmp)
                 {
                     XmlNode NodeChaild = Node.ChildNodes.Item(0);
@@ -238,8 +236,7 @@ namespace spacedeskVideoWallSettings
             for (int i = 0; i < Nodes.Count; i++)
             {
                 XmlNode Node = Nodes.Item(i);
-                // The full string is compared here, unlike the prefix match used by the other
-                // lookups.
+                // The full string is compared here, as in the other lookups.
                 int result = String.Compare(ClientID, Node.FirstChild.InnerText);
                 if (0 == result)
                 {

@@ -95,6 +95,31 @@ namespace VideoWallSettings.Tests
         }
 
         [Fact]
+        public void ALongerIDListedEarlier_IsNotTakenForTheSearchedOne()
+        {
+            ClientListOnXMLUpdate("ClientAB", "00000000-0000C5A1", "4352", true);
+            ClientListOnXMLUpdate("ClientAB", "00000000-0000C5A1", "4352", false);
+            ClientListOnXMLUpdate("ClientA", "00000000-0000D001", "260", false);
+
+            SVUtilXml utilXml = HistoryLoad();
+            string strAdapterLUID;
+            string strTargetID;
+            Assert.True(utilXml.FindByClientID("ClientA", out strAdapterLUID, out strTargetID));
+            Assert.Equal("00000000-0000D001", strAdapterLUID);
+            Assert.Equal("260", strTargetID);
+            Assert.Equal("0", utilXml.FindConnectedTimeByClientID("ClientA"));
+            Assert.Equal("0", utilXml.FindDisconnectedTimeByClientID("ClientA"));
+
+            ClientListOnXMLUpdate("ClientA", "00000000-0000D001", "260", true);
+
+            utilXml = HistoryLoad();
+            Assert.True(utilXml.FindByClientID("ClientAB", out strAdapterLUID, out strTargetID));
+            Assert.Equal("00000000-0000C5A1", strAdapterLUID);
+            Assert.True(utilXml.FindStatusByClientID("ClientA"));
+            Assert.NotEqual("0", utilXml.FindDisconnectedTimeByClientID("ClientAB"));
+        }
+
+        [Fact]
         public void Load_CreatesAnEmptyListAndRemovesTheOldFile_DeleteRemovesIt()
         {
             File.WriteAllText(SVConstants.SP_CONST_XML_OLDFILE_PATH, "<old/>");
