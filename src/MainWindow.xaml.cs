@@ -106,12 +106,12 @@ namespace spacedeskVideoWallSettings
                 var accentPtr = Marshal.AllocHGlobal(accentStructSize);
                 Marshal.StructureToPtr(accent, accentPtr, false);
 
-                var wcMala = new WindowCompositionAttributeData();
-                wcMala.Attribute = WindowCompositionAttribute.WCA_ACCENT_POLICY;
-                wcMala.SizeOfData = accentStructSize;
-                wcMala.Data = accentPtr;
+                var compositionData = new WindowCompositionAttributeData();
+                compositionData.Attribute = WindowCompositionAttribute.WCA_ACCENT_POLICY;
+                compositionData.SizeOfData = accentStructSize;
+                compositionData.Data = accentPtr;
 
-                SetWindowCompositionAttribute(WindowHelper.Handle, ref wcMala);
+                SetWindowCompositionAttribute(WindowHelper.Handle, ref compositionData);
                 Marshal.FreeHGlobal(accentPtr);
             }
             catch
